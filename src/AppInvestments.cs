@@ -438,6 +438,7 @@ public class AppInvestments : AppBase
 
 	public void Update()
 	{
+		CheckViewableItems();
 	}
 
 

@@ -1,0 +1,32 @@
+/// <summary>
+/// The keys of the game's save (MySettings).
+/// </summary>
+public enum SaveKeys
+{
+	GPlayAutoLogin,
+	cloudSaveDate,
+	cloudSaveError,
+	cloudSaveLastAttempt,
+	cloudRestoreTime,
+	firstHbCheatCheck,
+	investLastScrollY,
+	syncAchievementDisabled,
+	bitcoins,
+	hyperbits,
+	bonusModifier,
+	softwareVersion,
+	investmentQty,
+	investmentLevel,
+	offlinePermOwned,
+	lastPlayedTime,
+	currentEra,
+	charName,
+	tasksDone,
+	achievementTiers,
+	fbInvitedCount,
+	statTimeOnlinePlayed,
+	statBoxesOpen,
+	statMiningTapsAllTime,
+	statReinvests,
+	statTasksCompleted,
+}

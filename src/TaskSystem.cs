@@ -1,0 +1,46 @@
+using System.Collections.Generic;
+using System.Linq;
+using Google2u;
+using UnityEngine;
+
+/// <summary>
+/// The player's tasks from DB_Tasks; the ones done are kept in the save.
+/// </summary>
+public class TaskSystem : MonoBehaviour
+{
+	public static TaskSystem Instance;
+
+	void Awake()
+	{
+		Instance = this;
+	}
+
+	List<string> Done()
+	{
+		return MySettings.Load(SaveKeys.tasksDone, string.Empty).Split(',').Where(s => s.Length > 0).ToList();
+	}
+
+	/// <summary>
+	/// The first task not done yet, or null.
+	/// </summary>
+	public DB_TasksRow CurrentTask
+	{
+		get
+		{
+			List<string> done = Done();
+			return DB_Tasks.Instance.Rows.FirstOrDefault(r => r._Description.Length > 0 && !done.Contains(r._ID));
+		}
+	}
+
+	/// <summary>
+	/// Marks every tutorial task done.
+	/// </summary>
+	public void SkipTutorial(bool bSilent)
+	{
+		List<string> done = Done();
+		done.AddRange(DB_Tasks.Instance.Rows.Where(r => r._Tutorial == "X" && !done.Contains(r._ID)).Select(r => r._ID));
+		MySettings.Save(SaveKeys.tasksDone, string.Join(",", done));
+		if (!bSilent)
+			D.LogD("TaskSystem: tutorial skipped, current task {0}", CurrentTask == null ? "none" : CurrentTask._Description);
+	}
+}
