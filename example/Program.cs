@@ -2,6 +2,7 @@ using System;
 using System.Globalization;
 using System.IO;
 using System.Linq;
+using System.Reflection;
 using System.Text.RegularExpressions;
 using UnityEngine;
 
@@ -64,7 +65,8 @@ public static class Program
 			go.SendMessage(method, values);
 			return;
 		}
-		Type type = typeof(PanelMain).Assembly.GetTypes().FirstOrDefault(t => t.Name == name);
+		// Only a class's public static methods are reached this way.
+		Type type = typeof(PanelMain).Assembly.GetTypes().FirstOrDefault(t => t.Name == name && t.GetMethods(BindingFlags.Public | BindingFlags.Static).Any(m => m.Name == method));
 		if (type == null || !Player.Call(type, null, method, values))
 			Console.WriteLine("? no active object or class {0} with {1} for those arguments", name, method);
 	}

@@ -66,6 +66,7 @@ public class AppInvestments : AppBase
     {
         base.OnEnable();
         FullView.gameObject.SetActive(false);
+        isFullViewVisible = false;
 
         UpdateAllBonuses();
     }

@@ -13,7 +13,7 @@ public enum AchievementType { BoxesOpened, MiningTaps, InvestmentsOwned, TasksCo
 
 public enum FlurryEvent { ResetGame, FreeStuff, ShareStart, ShareResult, Achievement, Reinvest, HbSpend }
 
-public enum FlurryParams { Type }
+public enum FlurryParams { Type, Source, Amount, Era, Level }
 
 public enum MyAttributionEvent { ShareResult, FBInvited, CompletedTutorial, AchievedLevel }
 

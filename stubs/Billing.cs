@@ -6,6 +6,9 @@ using System;
 using System.Collections.Generic;
 using System.Globalization;
 
+// The pay switch is for the tests alone: internal, seen only by them.
+[assembly: System.Runtime.CompilerServices.InternalsVisibleTo("Tests")]
+
 public class PurchasableItem
 {
 	public string Id;
@@ -76,7 +79,7 @@ public static class Unibiller
 	}
 
 	/// <summary>Tests only: the next single purchase completes paid; after it, purchases are unpaid again.</summary>
-	public static void PayNextPurchaseForTest()
+	internal static void PayNextPurchaseForTest()
 	{
 		UnityEngine.Debug.Log("[Store] PayNextPurchaseForTest");
 		payNext = true;
