@@ -87,6 +87,10 @@ public class InvestmentsTests
 		Assert.Contains("MAX OFFLINE LEVEL", App.labelFVLevel.text);
 		Assert.False(App.goFVButtonUpgradeParent.activeSelf);
 		Assert.True(App.goFVButtonPerm.activeSelf);
+
+		SmartPhone.Instance.ClosePhone();
+		SmartPhone.Instance.OpenExternalApp(BBAppSelection.Investments, 0);
+		Assert.False(AppInvestments.OnDeviceBackButtonPressed());
 	}
 
 	[Fact]
