@@ -9,8 +9,8 @@ using UnityEngine;
 /// <summary>
 /// The start: does the engine's part for the game's scripts. Loads the scene with the save folder
 /// given, runs the player loop, and reads the player's input a line at a time:
-///   Object.Method args...   a tap or a native answer: SendMessage to that object, or a static
-///                           method of the class of that name
+///   Object.Method args...   a tap or a native answer: a public method or parameterless message
+///                           of that object, or a public static method of the class of that name
 ///   wait N                  runs the game for N seconds
 ///   print Object            the text of every active label under that object
 /// At the end of input the game quits.
@@ -59,15 +59,12 @@ public static class Program
 		string name = m.Groups[1].Value, method = m.Groups[2].Value;
 		object[] values = Regex.Matches(m.Groups[3].Value, "\"[^\"]*\"|\\S+").Select(a => (object)a.Value.Trim('"')).ToArray();
 
+		// The host's part only: public methods, and the engine's parameterless messages.
 		GameObject go = GameObject.Find(name);
-		if (go != null && go.activeInHierarchy)
-		{
-			go.SendMessage(method, values);
+		if (go != null && go.activeInHierarchy && Player.Send(go, method, values))
 			return;
-		}
-		// Only a class's public static methods are reached this way.
 		Type type = typeof(PanelMain).Assembly.GetTypes().FirstOrDefault(t => t.Name == name && t.GetMethods(BindingFlags.Public | BindingFlags.Static).Any(m => m.Name == method));
-		if (type == null || !Player.Call(type, null, method, values))
+		if (type == null || !Player.Call(type, null, method, values, true))
 			Console.WriteLine("? no active object or class {0} with {1} for those arguments", name, method);
 	}
 

@@ -13,12 +13,11 @@ public class AppFreeStuff : AppBase
 	{
 		base.Init();
 		Instance = this;
-		ShowInvited(MySettings.Load(SaveKeys.fbInvitedCount, 0));
+		ShowInvited(0);
 	}
 
 	public void OnInvitedUsers(List<string> ids)
 	{
-		MySettings.Save(SaveKeys.fbInvitedCount, ids.Count);
 		ShowInvited(ids.Count);
 		MyAnalytics.AttributionEvent(MyAttributionEvent.FBInvited, null, ids.Count.ToString());
 	}

@@ -19,11 +19,9 @@ public class AppSupercharge : AppBase
 	/// <summary>
 	/// The era's offline levels become permanent.
 	/// </summary>
-	public void OnOfflinePermPurchased(IAPsku sku)
+	internal void OnOfflinePermPurchased(IAPsku sku)
 	{
 		MySettings.Save(SaveKeys.offlinePermOwned, true);
-		if (AppInvestments.Instance != null && AppInvestments.Instance.isFullViewVisible)
-			AppInvestments.Instance.FullView_UpdateItem();
 		PopupWindow.Instance.ShowMsg(PopupWindowStyle.Main, "OFFLINE PERMANENT",
 			string.Format("Offline levels in the {0} era will never reset!", EraManager.GetFriendlyName(GameEra.none)));
 		D.LogD("AppSupercharge: {0} owned", sku);

@@ -25,7 +25,7 @@ public class ControllerGameDB
 
 	/// <summary>
 	/// Builds the list once, then reads each quantity and offline level from the save, so the
-	/// list rows keep their entries when the save is replaced.
+	/// list rows keep their entries when the save is replaced, and shows them on the rows.
 	/// </summary>
 	public void LoadSave()
 	{
@@ -37,6 +37,8 @@ public class ControllerGameDB
 		{
 			_dbInvestments[i].qty = i < qty.Length ? qty[i] : 0;
 			_dbInvestments[i].offlineLevel = i < level.Length ? level[i] : 0;
+			if (_dbInvestments[i].menuItem != null)
+				_dbInvestments[i].menuItem.UpdateItem();
 		}
 	}
 

@@ -84,8 +84,8 @@ public static class MySettings
 	}
 
 	/// <summary>
-	/// Replaces the save with the loaded bytes and has the game read it again; done gets null, or
-	/// the error and the old save is kept.
+	/// Writes the loaded keys over the save (keys the snapshot lacks keep their values) and has the
+	/// game read it again; done gets null, or the error and the old save is kept.
 	/// </summary>
 	public static void OnCloudDataLoaded(byte[] bytes, Action<string> done)
 	{
@@ -101,8 +101,9 @@ public static class MySettings
 			return;
 		}
 
-		loaded[SaveKeys.cloudRestoreTime.ToString()] = DateTime.Now.ToBinary().ToString(CultureInfo.InvariantCulture);
-		_data = loaded;
+		foreach (KeyValuePair<string, string> kv in loaded)
+			Data[kv.Key] = kv.Value;
+		Data[SaveKeys.cloudRestoreTime.ToString()] = DateTime.Now.ToBinary().ToString(CultureInfo.InvariantCulture);
 		Write();
 
 		PanelMain.Instance.LoadSave();

@@ -23,7 +23,6 @@ public enum SaveKeys
 	charName,
 	tasksDone,
 	achievementTiers,
-	fbInvitedCount,
 	statTimeOnlinePlayed,
 	statBoxesOpen,
 	statMiningTapsAllTime,

@@ -21,18 +21,6 @@ public class TaskSystem : MonoBehaviour
 	}
 
 	/// <summary>
-	/// The first task not done yet, or null.
-	/// </summary>
-	public DB_TasksRow CurrentTask
-	{
-		get
-		{
-			List<string> done = Done();
-			return DB_Tasks.Instance.Rows.FirstOrDefault(r => r._Description.Length > 0 && !done.Contains(r._ID));
-		}
-	}
-
-	/// <summary>
 	/// Marks every tutorial task done.
 	/// </summary>
 	public void SkipTutorial(bool bSilent)
@@ -41,6 +29,6 @@ public class TaskSystem : MonoBehaviour
 		done.AddRange(DB_Tasks.Instance.Rows.Where(r => r._Tutorial == "X" && !done.Contains(r._ID)).Select(r => r._ID));
 		MySettings.Save(SaveKeys.tasksDone, string.Join(",", done));
 		if (!bSilent)
-			D.LogD("TaskSystem: tutorial skipped, current task {0}", CurrentTask == null ? "none" : CurrentTask._Description);
+			D.LogD("TaskSystem: tutorial skipped");
 	}
 }

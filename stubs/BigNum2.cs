@@ -22,11 +22,6 @@ namespace BigNum2
 		{
 			return new BigFloat(a.mantissa * b.mantissa, a.exponent + b.exponent);
 		}
-
-		public override string ToString()
-		{
-			return mantissa.ToString(CultureInfo.InvariantCulture) + "E" + exponent.ToString(CultureInfo.InvariantCulture);
-		}
 	}
 }
 

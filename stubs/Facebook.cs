@@ -16,7 +16,7 @@ namespace Facebook.Unity
 
 	public delegate void FacebookDelegate<T>(T result) where T : IResult;
 
-	public enum HttpMethod { GET, POST, DELETE }
+	public enum HttpMethod { GET, DELETE }
 
 	public interface IResult
 	{
@@ -31,7 +31,6 @@ namespace Facebook.Unity
 
 	public interface IAppRequestResult : IResult
 	{
-		string RequestID { get; }
 		IEnumerable<string> To { get; }
 	}
 
@@ -41,7 +40,6 @@ namespace Facebook.Unity
 		public string Error { get; set; }
 		public string RawResult { get; set; }
 		public bool Cancelled { get; set; }
-		public string RequestID { get; set; }
 		public IEnumerable<string> To { get; set; }
 	}
 
@@ -191,9 +189,8 @@ namespace Facebook.Unity
 				string[] picked = answer.Split(',').Select(s => s.Trim()).Where(s => s.Length > 0)
 					.Except(requestExcluded).Distinct().ToArray();
 				requestCount++;
-				result.RequestID = requestCount.ToString(CultureInfo.InvariantCulture);
 				result.To = picked;
-				result.RawResult = JsonSerializer.Serialize(new Dictionary<string, object> { { "request", result.RequestID }, { "to", picked } });
+				result.RawResult = JsonSerializer.Serialize(new Dictionary<string, object> { { "request", requestCount }, { "to", picked } });
 			}
 			Debug.Log("[Facebook] AppRequest answered " + answer + " to=" + string.Join(",", result.To));
 			if (callback != null)

@@ -1,6 +1,5 @@
-// Stand-in for the HOTween tween plug-in: tweens of Vector3 and float fields or properties over
-// Time.time, with a linear or ease-out-quint curve, ids to kill them by, and a completion
-// callback. Like the plug-in, it steps them from a hidden "HOTween" GameObject it makes.
+// Stand-in for the HOTween tween plug-in: tweens of Vector3 fields over Time.time, with an
+// ease-out-quint curve, ids to kill them by, and a completion callback. Like the plug-in, it steps them from a hidden "HOTween" GameObject it makes.
 using System;
 using System.Collections.Generic;
 using System.Reflection;
@@ -8,7 +7,7 @@ using UnityEngine;
 
 namespace Holoville.HOTween
 {
-	public enum EaseType { Linear, EaseOutQuint }
+	public enum EaseType { EaseOutQuint }
 
 	public static class TweenDelegate
 	{
@@ -19,23 +18,19 @@ namespace Holoville.HOTween
 	{
 		internal List<string> names = new List<string>();
 		internal List<object> endValues = new List<object>();
-		internal List<bool> relatives = new List<bool>();
-		internal EaseType easeType = EaseType.EaseOutQuint;
 		internal string id;
 		internal TweenDelegate.TweenCallback onComplete;
 
-		public TweenParms Prop(string propertyName, object endValue) { return Prop(propertyName, endValue, false); }
-
-		/// <summary>Relative: the end value is the start value plus endValue.</summary>
-		public TweenParms Prop(string propertyName, object endValue, bool isRelative)
+		/// <summary>The game's tweens are all absolute (isRelative false).</summary>
+		public TweenParms Prop(string propertyName, object endValue, bool isRelative = false)
 		{
 			names.Add(propertyName);
 			endValues.Add(endValue);
-			relatives.Add(isRelative);
 			return this;
 		}
 
-		public TweenParms Ease(EaseType easeType) { this.easeType = easeType; return this; }
+		/// <summary>The game eases every tween out (quint), the one curve here.</summary>
+		public TweenParms Ease(EaseType easeType) { return this; }
 		public TweenParms Id(string id) { this.id = id; return this; }
 		public TweenParms OnComplete(TweenDelegate.TweenCallback function) { onComplete = function; return this; }
 	}
@@ -45,13 +40,11 @@ namespace Holoville.HOTween
 		internal class Property
 		{
 			internal FieldInfo field;
-			internal PropertyInfo property;
-			internal object start, end;
+			internal Vector3 start, end;
 		}
 
 		internal object target;
 		internal float duration, startTime;
-		internal EaseType easeType;
 		internal string id;
 		internal TweenDelegate.TweenCallback onComplete;
 		internal List<Property> properties = new List<Property>();
@@ -64,21 +57,9 @@ namespace Holoville.HOTween
 			bool done = t >= 0.9999f;
 			if (done)
 				t = 1f;
-			float k = easeType == EaseType.Linear ? t : 1f - (float)Math.Pow(1f - t, 5);
+			float k = 1f - (float)Math.Pow(1f - t, 5);
 			foreach (Property p in properties)
-			{
-				object value;
-				if (done)
-					value = p.end;
-				else if (p.start is Vector3)
-					value = (Vector3)p.start + ((Vector3)p.end - (Vector3)p.start) * k;
-				else
-					value = (float)p.start + ((float)p.end - (float)p.start) * k;
-				if (p.field != null)
-					p.field.SetValue(target, value);
-				else
-					p.property.SetValue(target, value, null);
-			}
+				p.field.SetValue(target, done ? p.end : p.start + (p.end - p.start) * k);
 			return done;
 		}
 	}
@@ -101,13 +82,12 @@ namespace Holoville.HOTween
 				target = target,
 				duration = duration,
 				startTime = Time.time,
-				easeType = parms.easeType,
 				id = parms.id,
 				onComplete = parms.onComplete
 			};
 			for (int i = 0; i < parms.names.Count; i++)
 			{
-				Tweener.Property p = MakeProperty(target, parms.names[i], parms.endValues[i], parms.relatives[i]);
+				Tweener.Property p = MakeProperty(target, parms.names[i], parms.endValues[i]);
 				if (p != null)
 					tweener.properties.Add(p);
 			}
@@ -131,29 +111,15 @@ namespace Holoville.HOTween
 			tweens.Clear();
 		}
 
-		static Tweener.Property MakeProperty(object target, string name, object endValue, bool isRelative)
+		static Tweener.Property MakeProperty(object target, string name, object endValue)
 		{
-			var p = new Tweener.Property();
-			p.field = target.GetType().GetField(name, BindingFlags.Public | BindingFlags.Instance);
-			if (p.field == null)
-				p.property = target.GetType().GetProperty(name, BindingFlags.Public | BindingFlags.Instance);
-			if (p.field == null && (p.property == null || !p.property.CanRead || !p.property.CanWrite))
+			FieldInfo field = target.GetType().GetField(name, BindingFlags.Public | BindingFlags.Instance);
+			if (field == null || field.FieldType != typeof(Vector3) || !(endValue is Vector3))
 			{
-				Debug.LogError("HOTween: " + target.GetType().Name + " has no property " + name);
+				Debug.LogError("HOTween: cannot tween " + name + " of " + target.GetType().Name + " to " + endValue);
 				return null;
 			}
-			Type type = p.field != null ? p.field.FieldType : p.property.PropertyType;
-			p.start = p.field != null ? p.field.GetValue(target) : p.property.GetValue(target, null);
-			if (type == typeof(Vector3) && endValue is Vector3)
-				p.end = isRelative ? (Vector3)p.start + (Vector3)endValue : (Vector3)endValue;
-			else if (type == typeof(float) && endValue is IConvertible)
-				p.end = isRelative ? (float)p.start + Convert.ToSingle(endValue) : Convert.ToSingle(endValue);
-			else
-			{
-				Debug.LogError("HOTween: cannot tween " + name + " of type " + type.Name + " to " + endValue);
-				return null;
-			}
-			return p;
+			return new Tweener.Property { field = field, start = (Vector3)field.GetValue(target), end = (Vector3)endValue };
 		}
 
 		internal static void Update()

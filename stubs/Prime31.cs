@@ -58,23 +58,21 @@ namespace Prime31
 #pragma warning restore 0067
 	}
 
-	public enum GPGLeaderboardTimeScope { Today, Week, AllTime }
+	public enum GPGLeaderboardTimeScope { AllTime }
 
-	public enum GPGSnapshotConflictPolicy { MANUAL, LONGEST_PLAYTIME, LAST_KNOWN_GOOD, MOST_RECENTLY_MODIFIED, HIGHEST_PROGRESS }
+	public enum GPGSnapshotConflictPolicy { MOST_RECENTLY_MODIFIED }
 
-	public enum GPGAchievementState { Hidden, Revealed, Unlocked }
+	public enum GPGAchievementState { Revealed, Unlocked }
 
 	public class GPGPlayerInfo
 	{
 		public string playerId;
-		public string name;
 	}
 
 	public class GPGScore
 	{
 		public long rank;
 		public long value;
-		public string formattedScore;
 		public string displayName;
 		public string playerId;
 	}
@@ -277,7 +275,7 @@ namespace Prime31
 		/// <summary>The device's account (also while signed out).</summary>
 		public static GPGPlayerInfo getLocalPlayerInfo()
 		{
-			return new GPGPlayerInfo { playerId = PlayerId, name = PlayerName };
+			return new GPGPlayerInfo { playerId = PlayerId };
 		}
 
 		public static void submitScore(string leaderboardId, long score, string scoreTag)
@@ -325,7 +323,6 @@ namespace Prime31
 				{
 					rank = 1,
 					value = best,
-					formattedScore = best.ToString("N0", CultureInfo.InvariantCulture),
 					displayName = PlayerName,
 					playerId = PlayerId,
 				});
@@ -517,12 +514,6 @@ namespace Prime31
 		{
 			PlayGameServices.CancelAnswers("save");
 			RaiseSaveSnapshotFailed(error);
-		}
-
-		public void loadSnapshotFailed(string error)
-		{
-			PlayGameServices.CancelAnswers("load");
-			RaiseLoadSnapshotFailed(error);
 		}
 
 		// The service's answers.

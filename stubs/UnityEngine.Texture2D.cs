@@ -11,7 +11,7 @@ namespace UnityEngine
 {
 	public enum TextureFormat { ARGB32, RGB24 }
 
-	public enum FilterMode { Point, Bilinear }
+	public enum FilterMode { Point }
 
 	public class Texture2D : Object
 	{
@@ -21,7 +21,7 @@ namespace UnityEngine
 
 		public int width { get; private set; }
 		public int height { get; private set; }
-		public FilterMode filterMode = FilterMode.Bilinear;
+		public FilterMode filterMode;
 
 		public Texture2D(int width, int height, TextureFormat textureFormat, bool mipChain)
 		{
@@ -93,18 +93,14 @@ namespace UnityEngine
 	{
 		public Texture2D texture { get; private set; }
 		public Rect rect { get; private set; }
-		/// <summary>In pixels from the rect's corner, as the engine gives it.</summary>
-		public Vector2 pivot { get; private set; }
 		public float pixelsPerUnit { get; private set; }
 
-		/// <summary>pivot is given normalised (0..1 of the rect).</summary>
 		public static Sprite Create(Texture2D texture, Rect rect, Vector2 pivot, float pixelsPerUnit)
 		{
 			return new Sprite
 			{
 				texture = texture,
 				rect = rect,
-				pivot = new Vector2(pivot.x * rect.width, pivot.y * rect.height),
 				pixelsPerUnit = pixelsPerUnit,
 			};
 		}

@@ -168,8 +168,6 @@ namespace UnityEngine
 			set { localPosition = parent == null ? value : value - parent.position; }
 		}
 
-		public int childCount { get { return children.Count; } }
-		public Transform GetChild(int index) { return children[index]; }
 		public IEnumerator GetEnumerator() { return children.ToList().GetEnumerator(); }
 
 		public void SetParent(Transform newParent)
@@ -428,16 +426,27 @@ namespace UnityEngine
 			}
 		}
 
+		/// <summary>A tap or a native answer from the host: false when no component takes it.</summary>
+		public static bool Send(GameObject go, string method, object[] args)
+		{
+			bool found = false;
+			foreach (Component c in go.components.ToArray())
+				found |= Call(c.GetType(), c, method, args, true);
+			return found;
+		}
+
 		/// <summary>
 		/// Calls the named method of a type (on target, or static when target is null) whose
 		/// parameters fit the arguments; text arguments are converted to the parameter types
-		/// (numbers, true/false, enum names, the name of a GameObject). False when none fits.
+		/// (numbers, true/false, enum names, the name of a GameObject, null). False when none fits.
+		/// The host reaches only public methods and parameterless instance messages.
 		/// </summary>
-		public static bool Call(Type type, object target, string method, object[] args)
+		public static bool Call(Type type, object target, string method, object[] args, bool host = false)
 		{
 			var flags = BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.Static | BindingFlags.FlattenHierarchy
 				| (target != null ? BindingFlags.Instance : 0);
-			foreach (MethodInfo mi in type.GetMethods(flags).Where(m => m.Name == method))
+			foreach (MethodInfo mi in type.GetMethods(flags).Where(m => m.Name == method
+				&& (!host || m.IsPublic || (!m.IsStatic && m.GetParameters().Length == 0))))
 			{
 				ParameterInfo[] ps = mi.GetParameters();
 				if (args.Length > ps.Length || ps.Skip(args.Length).Any(p => !p.HasDefaultValue))
@@ -471,11 +480,13 @@ namespace UnityEngine
 		static object Convert(object arg, Type to)
 		{
 			string s = arg as string;
+			Type under = Nullable.GetUnderlyingType(to);
+			if (s == "null" && (!to.IsValueType || under != null))
+				return null;
 			if (s == null || to == typeof(string) || to == typeof(object))
 				return arg;
-			Type under = Nullable.GetUnderlyingType(to);
 			if (under != null)
-				return s == "null" ? null : Convert(s, under);
+				return Convert(s, under);
 			if (to.IsEnum)
 				return Enum.Parse(to, s);
 			if (to == typeof(BigInteger))
@@ -610,7 +621,6 @@ namespace UnityEngine
 		public static Vector3 operator +(Vector3 a, Vector3 b) { return new Vector3(a.x + b.x, a.y + b.y, a.z + b.z); }
 		public static Vector3 operator -(Vector3 a, Vector3 b) { return new Vector3(a.x - b.x, a.y - b.y, a.z - b.z); }
 		public static Vector3 operator *(Vector3 a, float d) { return new Vector3(a.x * d, a.y * d, a.z * d); }
-		public override string ToString() { return string.Format(CultureInfo.InvariantCulture, "({0:F1}, {1:F1}, {2:F1})", x, y, z); }
 	}
 
 	public struct Color
@@ -620,10 +630,6 @@ namespace UnityEngine
 		public static Color white { get { return new Color(1f, 1f, 1f); } }
 		public static Color gray { get { return new Color(0.5f, 0.5f, 0.5f); } }
 		public static Color yellow { get { return new Color(1f, 0.92f, 0.016f); } }
-		public static bool operator ==(Color x, Color y) { return x.r == y.r && x.g == y.g && x.b == y.b && x.a == y.a; }
-		public static bool operator !=(Color x, Color y) { return !(x == y); }
-		public override bool Equals(object o) { return o is Color && this == (Color)o; }
-		public override int GetHashCode() { return r.GetHashCode() ^ g.GetHashCode() ^ b.GetHashCode(); }
 	}
 
 	public struct Rect

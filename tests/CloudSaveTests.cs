@@ -104,11 +104,16 @@ public class CloudSaveTests
 	[Fact]
 	public void RestorePicksASnapshotAndReplacesTheSaveOnceADay()
 	{
-		OpenApp(TestGame.Save((SaveKeys.hyperbits, 10L)));
+		OpenApp(TestGame.Save((SaveKeys.hyperbits, 10L), (SaveKeys.bitcoins, 500), (SaveKeys.investmentQty, "3,0,0,0")));
 		PlayGameServices.saveSnapshot("Garbage", true, Encoding.UTF8.GetBytes("not a save"), "bad", GPGSnapshotConflictPolicy.MOST_RECENTLY_MODIFIED);
 		SaveNow();
 		EmailRewards.Instance.OnBannerComplete(true);
 		Assert.Equal(12L, PanelMain.Instance._Hb);
+		SmartPhone.Instance.OpenExternalApp(BBAppSelection.Investments, 0);
+		TestGame.Send("Inv_Item 000", "OnClick");
+		AppInvestments.Instance.Click_FullView_Buy(AppInvestments.Instance.goFVButtonBuy);
+		Assert.Equal("x4", AppInvestments.Instance.menuItems[0].labelQty.text);
+		SmartPhone.Instance.OpenExternalApp(BBAppSelection.CloudSave, 0);
 
 		Pick("Garbage");
 		PopupWindow.Instance.OnButton(3);
@@ -127,10 +132,15 @@ public class CloudSaveTests
 		Assert.True(TestGame.Logged("Save Game Restored!"));
 		Assert.Equal(10L, PanelMain.Instance._Hb);
 		Assert.Equal(10L, MySettings.Load(SaveKeys.hyperbits, 0L));
+		Assert.Equal("x3", AppInvestments.Instance.menuItems[0].labelQty.text);
+		Assert.NotEmpty(MySettings.Load(SaveKeys.tasksDone, string.Empty));
+		Assert.True(MySettings.Load(SaveKeys.firstHbCheatCheck, false));
 		PopupWindow.Instance.OnButton(2);
 
 		Pick(Title);
 		Assert.True(TestGame.Logged("Restore Not Available: You can restore again on this device after"));
+		PopupWindow.Instance.OnButton(2);
+		Player.Step();
 		Assert.Equal(2, Count("Restore Game: This will OVERWRITE"));
 		Assert.Empty(TestGame.Errors);
 	}

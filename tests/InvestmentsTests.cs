@@ -118,6 +118,7 @@ public class InvestmentsTests
 		App.Click_FullView_Upgrade();
 		Assert.Equal(0, PanelMain.Instance._Hb);
 		Assert.Equal(10, App.menuItems[0].ie.offlineLevel);
+		Assert.Contains("[00FF00]100% for a maximum of", App.labelFVLevel.text);
 		Assert.Equal("10,0,0,0", MySettings.Load(SaveKeys.investmentLevel, ""));
 
 		App.Click_FullView_Upgrade();

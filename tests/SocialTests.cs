@@ -78,7 +78,6 @@ public class SocialTests
 		Facebook("OnAppRequestsComplete", "f2,f3");
 		Assert.Equal("Friends invited: 3", TestGame.Text("LabelInvited"));
 		Assert.Equal(3, Count("[AppLovin] TrackEvent invite"));
-		Assert.Equal(3, MySettings.Load(SaveKeys.fbInvitedCount, 0));
 	}
 
 	[Fact]
@@ -125,6 +124,13 @@ public class SocialTests
 		MySocial.GetLeaderboardScores(MyLeaderboards.MiningAllTime, false, false);
 		Player.Step();
 		Assert.Equal("[ffff00]> 1. Local Player 42[-]", TestGame.Text("LabelScores"));
+		MySocial.OpenLeaderboards();
+		Assert.True(TestGame.Logged("[PlayGames] showLeaderboards (UI shown): CgkIlb_boxes, CgkIlb_mining, CgkIlb_resets, CgkIlb_tasks"));
+		MySocial.OpenLeaderboard(MyLeaderboards.MiningAllTime);
+		Assert.True(TestGame.Logged("[PlayGames] showLeaderboard CgkIlb_mining (UI shown) best=42"));
+		MySocial.GetLeaderboardList();
+		Assert.True(TestGame.Logged("[MySocial] LBData: title CgkIlb_tasks order LARGER_IS_BETTER leaderboardId CgkIlb_tasks"));
+		Assert.Equal("CgkIlb_mining", MySocial.GetLeaderboardPlatformID(MyLeaderboards.MiningAllTime));
 
 		PlayGameServices.signOut();
 		Player.Step();
