@@ -1,5 +1,6 @@
 // Stand-in for the HOTween tween plug-in: tweens of Vector3 fields over Time.time, with an
-// ease-out-quint curve, ids to kill them by, and a completion callback. Like the plug-in, it steps them from a hidden "HOTween" GameObject it makes.
+// ease-out-quint curve, ids to kill them by, and a completion callback. Like the plug-in, it
+// steps them from a hidden "HOTween" GameObject it makes.
 using System;
 using System.Collections.Generic;
 using System.Reflection;
@@ -55,8 +56,6 @@ namespace Holoville.HOTween
 			// A small allowance for the float clock, so a tween of n frames ends on the n-th.
 			float t = duration <= 0f ? 1f : (time - startTime) / duration;
 			bool done = t >= 0.9999f;
-			if (done)
-				t = 1f;
 			float k = 1f - (float)Math.Pow(1f - t, 5);
 			foreach (Property p in properties)
 				p.field.SetValue(target, done ? p.end : p.start + (p.end - p.start) * k);

@@ -102,11 +102,7 @@ namespace UnityEngine
 		/// <summary>Calls the method on every component of this (active) object that has it.</summary>
 		public void SendMessage(string methodName, params object[] args)
 		{
-			bool found = false;
-			if (activeInHierarchy)
-				foreach (Component c in components.ToArray())
-					found |= Player.Call(c.GetType(), c, methodName, args);
-			if (!found)
+			if (!activeInHierarchy || !Player.Send(this, methodName, args, false))
 				Debug.LogError("SendMessage " + methodName + " has no receiver on " + name + "!");
 		}
 
@@ -426,12 +422,13 @@ namespace UnityEngine
 			}
 		}
 
-		/// <summary>A tap or a native answer from the host: false when no component takes it.</summary>
-		public static bool Send(GameObject go, string method, object[] args)
+		/// <summary>A tap or a native answer from the host (or, host false, the game's SendMessage):
+		/// false when no component takes it.</summary>
+		public static bool Send(GameObject go, string method, object[] args, bool host = true)
 		{
 			bool found = false;
 			foreach (Component c in go.components.ToArray())
-				found |= Call(c.GetType(), c, method, args, true);
+				found |= Call(c.GetType(), c, method, args, host);
 			return found;
 		}
 
