@@ -155,6 +155,14 @@ public class AppCloudSave : AppBase
 		// Make sure the list is ordered by most recent date
 		saveFiles = saveFiles.OrderByDescending(o => o.dtModified).ToList();
 
+		// Clones from an earlier list are destroyed; the template is kept for reuse below.
+		foreach (MenuItemCloudSave oldItem in restoreList)
+		{
+			if (oldItem.gameObject != _RestoreMenuItem)
+				Destroy(oldItem.gameObject);
+		}
+		restoreList.Clear();
+
 		GameObject goTmp;
 		MenuItemCloudSave mic;
 		int id = 0;
@@ -328,7 +336,9 @@ public class AppCloudSave : AppBase
 					}
 
 					// Let's open the Cloud List page so we can see progress
-					OpenPage(new GameObject(), PageName.CloudList);
+					GameObject goOrigin = new GameObject();
+					OpenPage(goOrigin, PageName.CloudList);
+					Destroy(goOrigin);
 
 					// The item is cast to GPGSnapshotMetadata, so callers must pass that type or
 					// the cast throws.
@@ -354,7 +364,9 @@ public class AppCloudSave : AppBase
 		{
 			// Back on a sub-page returns to Main and consumes the press; on Main it returns false
 			// so the caller handles it.
-			Instance.OpenPage(new GameObject(), PageName.Main);
+			GameObject goOrigin = new GameObject();
+			Instance.OpenPage(goOrigin, PageName.Main);
+			Destroy(goOrigin);
 			return true;
 		}
 		return false;

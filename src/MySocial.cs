@@ -750,10 +750,11 @@ public class MySocial : MonoBehaviour {
             catch (Exception e)
             {
                 PopupWindow.Instance.ShowMsg(PopupWindowStyle.Main, "SCREENSHOT ERROR", e.Message);
-                // Clearing the handler means a failed write never runs the share step. aComplete
-                // is then never called, so the hidden UI stays hidden.
-                completionHandler = null;
+                // With no path the share step finds no file and calls aComplete(0), so the hidden
+                // UI is shown again.
+                path = null;
             }
+            Destroy(tex);
 
             if (completionHandler != null)
                 completionHandler(path);
@@ -973,8 +974,7 @@ public class MySocial : MonoBehaviour {
 	#region NA Play Stuff
 
 	/// <summary>
-	/// Only subscribes; the handlers stay attached for the object's lifetime, so enabling twice
-	/// doubles each handler.
+	/// Subscribes to the Play Games events; OnDisable removes the same handlers.
 	/// </summary>
 	void OnEnable() 
 	{
@@ -995,6 +995,25 @@ public class MySocial : MonoBehaviour {
         Prime31.GPGManager.saveSnapshotSucceededEvent += GPGManager_saveSnapshotSucceededEvent;
         Prime31.GPGManager.snapshotListUserSelectedSnapshotEvent += GPGManager_snapshotListUserSelectedSnapshotEvent;
     }
+
+	void OnDisable()
+	{
+		Prime31.GPGManager.authenticationSucceededEvent -= GPG_authenticationSucceededEvent;
+		Prime31.GPGManager.authenticationFailedEvent -= GPG_authenticationFailedEvent;
+		Prime31.GPGManager.userSignedOutEvent -= GPG_userSignedOutEvent;
+		Prime31.GPGManager.submitScoreFailedEvent -= GPG_submitScoreFailedEvent;
+		Prime31.GPGManager.submitScoreSucceededEvent -= GPG_submitScoreSucceededEvent;
+		Prime31.GPGManager.unlockAchievementFailedEvent -= GPG_unlockAchievementFailedEvent;
+		Prime31.GPGManager.unlockAchievementSucceededEvent -= GPG_unlockAchievementSucceededEvent;
+		Prime31.GPGManager.loadScoresFailedEvent -= GPG_loadScoresFailedEvent;
+		Prime31.GPGManager.loadScoresSucceededEvent -= GPG_loadScoresSucceededEvent;
+
+		Prime31.GPGManager.loadSnapshotFailedEvent -= GPGManager_loadSnapshotFailedEvent;
+		Prime31.GPGManager.loadSnapshotSucceededEvent -= GPGManager_loadSnapshotSucceededEvent;
+		Prime31.GPGManager.saveSnapshotFailedEvent -= GPGManager_saveSnapshotFailedEvent;
+		Prime31.GPGManager.saveSnapshotSucceededEvent -= GPGManager_saveSnapshotSucceededEvent;
+		Prime31.GPGManager.snapshotListUserSelectedSnapshotEvent -= GPGManager_snapshotListUserSelectedSnapshotEvent;
+	}
 
     private void GPGManager_snapshotListUserSelectedSnapshotEvent(Prime31.GPGSnapshotMetadata snapShot)
     {

@@ -33,9 +33,10 @@ public static class TTSpriteLoader
 			Texture2D texDynamic = new Texture2D(2, 2, TextureFormat.ARGB32, false);
 			texDynamic.filterMode = FilterMode.Point;
 			// LoadImage returns false for data it cannot decode, so a bad file gives null rather
-			// than an empty texture.
+			// than an empty texture, and the unused texture is destroyed.
 			bool bVal = texDynamic.LoadImage(File.ReadAllBytes(filePath), false);
 			if (bVal) return texDynamic;
+			Object.Destroy(texDynamic);
 		}
 		return null;
 	}

@@ -36,15 +36,11 @@ public static class TestGame
 	}
 
 	/// <summary>
-	/// A new process has no static state: the handlers a previous scene's scripts left on the
-	/// plug-ins' static events, and the scripts' own statics, are set back.
+	/// A new process has no static state: the scripts' own statics are set back.
 	/// </summary>
 	public static void Start(string folder = null, Action<string> prepareSave = null)
 	{
 		Player.Reset();
-		foreach (FieldInfo f in typeof(Prime31.GPGManager).GetFields(BindingFlags.Static | BindingFlags.NonPublic)
-			.Where(f => typeof(Delegate).IsAssignableFrom(f.FieldType)))
-			f.SetValue(null, null);
 		typeof(MySocial).GetField("syncChecked", BindingFlags.Static | BindingFlags.NonPublic).SetValue(null, false);
 		AdBannerManager.isBannerVisible = AdBannerManager.isRequesting = false;
 		AdBannerManager.xAdOffset = 91;
